@@ -57,7 +57,7 @@ namespace PdfDataReport
         public bool JustifyPageOverride { get; set; }
         #endregion Properties 
 
-        #region Methods (8) 
+        #region Methods (7) 
 
         // Public Methods (1) 
 
@@ -114,22 +114,14 @@ namespace PdfDataReport
                     if (group.Key != null)
                     {
                         // A group heading never stands at a page's foot without a row (and, for one row, its subtotal) under it.
-                        if (!this.Fits(rows.Count == 1 ? 3 : 2))
-                        {
-                            this.NewPage(null);
-                        }
-
+                        this.KeepTogether(rows.Count == 1 ? 3 : 2, null);
                         this.WriteRow(Bold, group.Key);
                     }
 
                     for (var i = 0; i < rows.Count; i++)
                     {
                         // The subtotal follows the group's last row on the same page.
-                        if (!this.Fits(group.Key != null && i == rows.Count - 1 ? 2 : 1))
-                        {
-                            this.NewPage(group.Key);
-                        }
-
+                        this.KeepTogether(group.Key != null && i == rows.Count - 1 ? 2 : 1, group.Key);
                         this.WriteRow(Regular, null, this.columns.Select(c => c.Text(rows[i])).ToList());
                     }
 
@@ -141,11 +133,7 @@ namespace PdfDataReport
 
                 if (this.columns.Any(c => c.Total))
                 {
-                    if (!this.Fits(1))
-                    {
-                        this.NewPage(null);
-                    }
-
+                    this.KeepTogether(1, null);
                     this.WriteRow(Bold, "Total", grandTotals);
                 }
 
@@ -154,7 +142,7 @@ namespace PdfDataReport
             }
         }
 
-        // Private Methods (7) 
+        // Private Methods (6) 
 
         private static Rectangle Landscape(Rectangle paper)
         {
@@ -176,13 +164,14 @@ namespace PdfDataReport
                 : string.Empty).ToList();
         }
 
-        private bool Fits(int rows)
+        /// Starts a new page, under the heading of the group it goes on with if any, unless the next rows fit on this one.
+        private void KeepTogether(int rows, string continuedGroup)
         {
-            return this.y - (rows * this.rowHeight) >= this.margin;
-        }
+            if (this.y - (rows * this.rowHeight) >= this.margin)
+            {
+                return;
+            }
 
-        private void NewPage(string continuedGroup)
-        {
             this.document.NewPage();
             this.y = this.top;
             if (continuedGroup != null)
