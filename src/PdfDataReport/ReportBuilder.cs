@@ -15,7 +15,7 @@ namespace PdfDataReport
     /// </summary>
     public class ReportBuilder
     {
-        #region Fields (13) 
+        #region Fields (12) 
 
         private const float Padding = 5f;
 
@@ -42,8 +42,6 @@ namespace PdfDataReport
         private float rowHeight;
 
         private float margin;
-
-        private float top;
 
         private float y;
         #endregion Fields 
@@ -102,8 +100,7 @@ namespace PdfDataReport
                 var writer = PdfWriter.GetInstance(this.document, stream);
                 this.document.Open();
                 this.content = writer.DirectContent;
-                this.top = pageSize.Height - this.margin;
-                this.y = this.top;
+                this.y = this.document.Top;
                 this.WriteRow(Bold, report.GetAttribute("title"));
                 this.y -= this.rowHeight;
                 this.WriteHeadings();
@@ -173,7 +170,7 @@ namespace PdfDataReport
             }
 
             this.document.NewPage();
-            this.y = this.top;
+            this.y = this.document.Top;
             if (continuedGroup != null)
             {
                 this.WriteRow(Bold, continuedGroup);
