@@ -170,7 +170,7 @@ namespace PdfDataReport.Test
                     TestColumn_A = "ID Number" + i,
                     TestColumn_B = i == 4 || i == 8 ? "" : "Data source " + i,
                     TestColumn_C = i == 3 || i == 6 || i == 8 ? "Nothing" : "The test result " + i,
-                    TestColumn_D = i == 1 || i == 5 ? "-" : (int.Parse("2038") * i).ToString(),
+                    TestColumn_D = i == 1 || i == 5 ? "-" : (2038 * i).ToString(),
                     TestColumn_E = "Cell value " + i,
                     TestColumn_F = i == 2 || i == 5 || i == 6 ? "" : "My test comment " + i,
                     TestColumn_G = "Custom section " + i,
