@@ -27,7 +27,7 @@ namespace WpfApplication1
         {
             InitializeComponent();
 
-            xmlDescriptor = System.IO.File.ReadAllText(Path.Combine(assemblyPath, "report_desc_sm.xml"));
+            xmlDescriptor = File.ReadAllText(Path.Combine(assemblyPath, "report_desc_sm.xml"));
             objXml.LoadXml(xmlDescriptor);
         }
         #region Methods (7) 
@@ -99,10 +99,10 @@ namespace WpfApplication1
             }
 
             var filepath = Path.Combine(newPath, pdfFileName);
-            System.IO.File.WriteAllBytes(filepath, finalPdfBytes);
-            var Process = new System.Diagnostics.Process();
-            Process.StartInfo = new System.Diagnostics.ProcessStartInfo(filepath);
-            Process.Start();
+            File.WriteAllBytes(filepath, finalPdfBytes);
+            var process = new System.Diagnostics.Process();
+            process.StartInfo = new System.Diagnostics.ProcessStartInfo(filepath);
+            process.Start();
         }
         #endregion Methods 
     }
