@@ -130,7 +130,7 @@ namespace PdfDataReport.Test
             return (builder ?? new ReportBuilder()).GetPdfBytes(dataList, Descriptor(id));
         }
 
-        /// Each page's rows, each row the texts it shows joined by '|'.
+        // Each page's rows, each row the texts it shows joined by '|'.
         private static List<List<string>> Pages(byte[] pdf)
         {
             var reader = new PdfReader(pdf);
@@ -147,8 +147,8 @@ namespace PdfDataReport.Test
             return float.Parse(Regex.Match(content, @"([\d.]+) [\d.]+ l").Groups[1].Value);
         }
 
-        /// Every page starts with the headings, under a continued group's heading; no page ends on a heading;
-        /// every subtotal follows a row; every order shows once; the grand total closes the report.
+        // Every page starts with the headings, under a continued group's heading; no page ends on a heading;
+        // every subtotal follows a row; every order shows once; the grand total closes the report.
         private static void AssertLaidOut(List<List<string>> pages, int orders, string total)
         {
             foreach (var page in pages)

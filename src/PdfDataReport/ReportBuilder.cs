@@ -161,7 +161,7 @@ namespace PdfDataReport
                 : string.Empty).ToList();
         }
 
-        /// Starts a new page, under the heading of the group it goes on with if any, unless the next rows fit on this one.
+        // Starts a new page, under the heading of the group it goes on with if any, unless the next rows fit on this one.
         private void KeepTogether(int rows, string continuedGroup)
         {
             if (this.y - (rows * this.rowHeight) >= this.margin)
@@ -187,7 +187,7 @@ namespace PdfDataReport
             this.content.Stroke();
         }
 
-        /// Writes a row of the table: a label at its left, the cells in their columns, numbers right-aligned.
+        // Writes a row of the table: a label at its left, the cells in their columns, numbers right-aligned.
         private void WriteRow(BaseFont font, string label, IList<string> cells = null)
         {
             var baseline = this.y - Padding - (this.fontSize * 0.8f);
@@ -216,7 +216,7 @@ namespace PdfDataReport
 
         #region Nested Classes (1) 
 
-        /// A column of the descriptor: the property it shows, its heading, its format and whether it gets totals.
+        // A column of the descriptor: the property it shows, its heading, its format and whether it gets totals.
         private class Column
         {
             public Column(XmlElement element, Type type)
